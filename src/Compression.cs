@@ -1,0 +1,44 @@
+using System;
+using System.Text;
+using System.IO;
+using ICSharpCode.SharpZipLib.BZip2;
+
+namespace Rennomex
+{
+	public class Compression
+	{
+		public Compression()
+		{
+		}
+
+
+		public static byte[] CompressString(string sdata)
+		{
+			MemoryStream ms = new MemoryStream();
+			BZip2OutputStream bzOut = new BZip2OutputStream(ms);
+			byte[] data = Encoding.ASCII.GetBytes(sdata);
+			bzOut.Write(data,0,data.Length);
+			bzOut.Close();
+			ms.Close();
+			byte[] compressed = ms.ToArray();
+			return compressed;
+		}
+
+
+		public static string UnCompressString(byte[] data)
+		{
+			MemoryStream ms = new MemoryStream(data);
+			BZip2InputStream zIn = new BZip2InputStream(ms);
+
+			byte[] buffer = new byte[5120000];
+			zIn.Read(buffer,0,buffer.Length);
+
+			zIn.Close();
+			ms.Close();
+
+			string s = Encoding.ASCII.GetString(buffer);
+			s = s.TrimEnd('\0');
+			return s;
+		}
+	}
+}
