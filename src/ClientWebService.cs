@@ -9,9 +9,13 @@ namespace Rennomex.ClientWebService
 	{
 		public const string ServiceNamespace = "http://www.rennomex.com/";
 
+		// Read once, before the first SoapHttpClientProtocol is built: under Mono that swaps in
+		// System.Web's configuration system, which doesn't see the caller's config file.
+		private static string configuredUrl = ConfigurationManager.AppSettings["Rennomex.ClientWebService.RennomexcomClientWebService"];
+
 		public RennomexcomClientWebService()
 		{
-			this.Url = ConfigurationManager.AppSettings["Rennomex.ClientWebService.RennomexcomClientWebService"];
+			this.Url = configuredUrl;
 		}
 
 		[SoapDocumentMethod]
