@@ -1,3 +1,6 @@
+using System;
+using System.IO;
+using System.Threading;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using Xunit;
@@ -47,6 +50,25 @@ namespace Rennomex.Tests
 
 			Registry.ClassesRoot.CreateSubKey("Outlook.Application\\CurVer").SetValue("", "Outlook.Application.11");
 			Assert.Equal(11, OutlookVersion.GetOutlookVersion());
+		}
+
+		[Fact]
+		public void WebsitePageOpensInTheDefaultBrowser()
+		{
+			// getDefaultBrowser lower-cases the registered path, so the stand-in is copied to a lower-case one.
+			string browser = Path.Combine(Path.GetTempPath(), "rennomex-browser.exe");
+			File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../stubs/browser.exe"), browser, true);
+			string opened = Path.GetTempFileName();
+			Environment.SetEnvironmentVariable("RENNOMEX_BROWSER_LOG", opened);
+			Registry.ClassesRoot.CreateSubKey("HTTP\\shell\\open\\command").SetValue("", "\"" + browser + "\" %1");
+
+			Website_urls.FAQs();
+
+			for (int wait = 0; wait < 50 && new FileInfo(opened).Length == 0; wait++)
+			{
+				Thread.Sleep(100);
+			}
+			Assert.Equal("http://www.Rennomex.com/PageMapper.aspx?page=faqs\n", File.ReadAllText(opened));
 		}
 	}
 }
