@@ -16,7 +16,7 @@ namespace Rennomex
 		{
 			MemoryStream ms = new MemoryStream();
 			BZip2OutputStream bzOut = new BZip2OutputStream(ms);
-			byte[] data = Encoding.ASCII.GetBytes(sdata);
+			byte[] data = Encoding.UTF8.GetBytes(sdata);
 			bzOut.Write(data,0,data.Length);
 			bzOut.Close();
 			ms.Close();
@@ -30,13 +30,14 @@ namespace Rennomex
 			MemoryStream ms = new MemoryStream(data);
 			BZip2InputStream zIn = new BZip2InputStream(ms);
 
-			byte[] buffer = new byte[5120000];
-			zIn.Read(buffer,0,buffer.Length);
+			MemoryStream outMs = new MemoryStream();
+			zIn.CopyTo(outMs);
+			byte[] buffer = outMs.ToArray();
 
 			zIn.Close();
 			ms.Close();
 
-			string s = Encoding.ASCII.GetString(buffer);
+			string s = Encoding.UTF8.GetString(buffer);
 			s = s.TrimEnd('\0');
 			return s;
 		}

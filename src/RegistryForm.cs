@@ -20,6 +20,7 @@ namespace Rennomex
 			key.SetValue("Width", form.Width);
 			key.SetValue("Left", form.Left);
 			key.SetValue("Top", form.Top);
+			key.Close();
 		}
 
 		public static void OffsetLocation(Form form)
@@ -30,6 +31,7 @@ namespace Rennomex
 			key.SetValue("Width", form.Width);
 			key.SetValue("Left", form.Left + 30);
 			key.SetValue("Top", form.Top + 30);
+			key.Close();
 		}
 
 
@@ -46,6 +48,7 @@ namespace Rennomex
 			form.Width = (int)key.GetValue("Width",form.Width);
 			form.Left = (int)key.GetValue("Left",form.Left);
 			form.Top = (int)key.GetValue("Top",form.Top);
+			key.Close();
 		}
 	}
 }

@@ -68,6 +68,7 @@ namespace Rennomex
 					{
 						MessageBox.Show(ex.Message, "Server Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
 					}
+					key.Close();
 					return null;
 				}
 				
@@ -78,9 +79,11 @@ namespace Rennomex
 				catch(Exception ex) 
 				{
 					MessageBox.Show("Unable to write clientID to the registry, please review your registry premissions." + ex.Message, "Unable to write to the registry.", MessageBoxButtons.OK, MessageBoxIcon.Error);
+					key.Close();
 					return null;
 				}
 			}		
+			key.Close();
 			return clientId;
 		}
 

@@ -96,7 +96,7 @@ namespace Rennomex
 			{
 				key=Registry.ClassesRoot.OpenSubKey("HTTP\\shell\\open\\command",false);
 				browser = key.GetValue(null).ToString().ToLower().Replace("\"","");
-				if (!browser.EndsWith("exe"))
+				if (!browser.EndsWith("exe") && browser.LastIndexOf(".exe") >= 0)
 				{
 					browser=browser.Substring(0,browser.LastIndexOf(".exe")+4);
 				}

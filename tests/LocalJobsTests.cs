@@ -19,6 +19,9 @@ namespace Rennomex.Tests
 			byte[] sent = Encription.Encript(Compression.CompressString(text));
 
 			Assert.Equal(text, Compression.UnCompressString(Encription.Decrypt(sent)));
+
+			string accented = "Grüße aus Köln, café à côté";
+			Assert.Equal(accented, Compression.UnCompressString(Compression.CompressString(accented)));
 		}
 
 		[Fact]
