@@ -53,10 +53,10 @@ namespace Rennomex
 			{
 				try 
 				{
-					RennomexcomClientWebService hiredis = new RennomexcomClientWebService();
-					hiredis.Proxy = WebProxy.GetDefaultProxy();
-					hiredis.Proxy.Credentials = CredentialCache.DefaultCredentials;
-					clientId = hiredis.RegisterClient(genuine_clientID); 
+					RennomexcomClientWebService clientWebService = new RennomexcomClientWebService();
+					clientWebService.Proxy = WebProxy.GetDefaultProxy();
+					clientWebService.Proxy.Credentials = CredentialCache.DefaultCredentials;
+					clientId = clientWebService.RegisterClient(genuine_clientID); 
 				}
 				catch (System.Exception ex) 
 				{
@@ -120,9 +120,9 @@ namespace Rennomex
 				string rennomex_id = null;
 				try 
 				{
-					RennomexcomClientWebService hiredis = new RennomexcomClientWebService();
-					hiredis.Proxy = WebProxy.GetDefaultProxy();
-					hiredis.Proxy.Credentials = CredentialCache.DefaultCredentials;
+					RennomexcomClientWebService clientWebService = new RennomexcomClientWebService();
+					clientWebService.Proxy = WebProxy.GetDefaultProxy();
+					clientWebService.Proxy.Credentials = CredentialCache.DefaultCredentials;
 
 					Package package = new Package();
 					package.duration_minutes = duration_minutes;
@@ -131,7 +131,7 @@ namespace Rennomex
 					package.limitedtoaccountusers= limitaccess.ToString();
 					package.showduration = showexpire.ToString();
 
-					rennomex_id = hiredis.CreateRennomex(genuine_clientID, myclientId, package);
+					rennomex_id = clientWebService.CreateRennomex(genuine_clientID, myclientId, package);
 				}
 				catch (System.Exception ex) 
 				{
@@ -173,10 +173,10 @@ namespace Rennomex
 
 				try 
 				{
-					RennomexcomClientWebService hiredis = new RennomexcomClientWebService();
-					hiredis.Proxy = WebProxy.GetDefaultProxy();
-					hiredis.Proxy.Credentials = CredentialCache.DefaultCredentials;
-					rp = hiredis.RetrieveRennomex(genuine_clientID, myclientId, fileID);
+					RennomexcomClientWebService clientWebService = new RennomexcomClientWebService();
+					clientWebService.Proxy = WebProxy.GetDefaultProxy();
+					clientWebService.Proxy.Credentials = CredentialCache.DefaultCredentials;
+					rp = clientWebService.RetrieveRennomex(genuine_clientID, myclientId, fileID);
 				}
 				catch (System.Exception ex) 
 				{
@@ -253,10 +253,10 @@ namespace Rennomex
 				bool isUpToDate = false;
 				try 
 				{
-					RennomexcomClientWebService hiredis = new RennomexcomClientWebService();
-					hiredis.Proxy = WebProxy.GetDefaultProxy();
-					hiredis.Proxy.Credentials = CredentialCache.DefaultCredentials;
-					isUpToDate = hiredis.CheckForNewerRelease(genuine_clientID, myclientId, client_version);
+					RennomexcomClientWebService clientWebService = new RennomexcomClientWebService();
+					clientWebService.Proxy = WebProxy.GetDefaultProxy();
+					clientWebService.Proxy.Credentials = CredentialCache.DefaultCredentials;
+					isUpToDate = clientWebService.CheckForNewerRelease(genuine_clientID, myclientId, client_version);
 				}
 				catch (System.Exception ex) 
 				{
@@ -290,10 +290,10 @@ namespace Rennomex
 				RennomexBalance bb = null;
 				try 
 				{
-					RennomexcomClientWebService hiredis = new RennomexcomClientWebService();
-					hiredis.Proxy = WebProxy.GetDefaultProxy();
-					hiredis.Proxy.Credentials = CredentialCache.DefaultCredentials;
-					bb = hiredis.GetRennomexBalance(genuine_clientID, myclientId);
+					RennomexcomClientWebService clientWebService = new RennomexcomClientWebService();
+					clientWebService.Proxy = WebProxy.GetDefaultProxy();
+					clientWebService.Proxy.Credentials = CredentialCache.DefaultCredentials;
+					bb = clientWebService.GetRennomexBalance(genuine_clientID, myclientId);
 				}
 				catch (System.Exception ex) 
 				{
