@@ -105,11 +105,11 @@ namespace Rennomex
 				}
 
 				byte[] encripted_data;
-				string encription_struing;
+				string encripted_string;
 				try 
 				{
 					encripted_data = Rennomex.Encription.Encript(compress_data);
-					encription_struing = System.Convert.ToBase64String(encripted_data);
+					encripted_string = System.Convert.ToBase64String(encripted_data);
 				}
 				catch(Exception e) 
 				{
@@ -126,7 +126,7 @@ namespace Rennomex
 
 					Package package = new Package();
 					package.duration_minutes = duration_minutes;
-					package.payload = encription_struing;
+					package.payload = encripted_string;
 					package.allowprinting= allowprinting.ToString();
 					package.limitedtoaccountusers= limitaccess.ToString();
 					package.showduration = showexpire.ToString();
@@ -142,8 +142,8 @@ namespace Rennomex
 					}
 					else if (ex.Message == "Server was unable to process request. --> Sorry no action can be completed because your account balance is ZERO.")
 					{
-						ZeroBalanceDialog expire_dialog = new ZeroBalanceDialog();
-						expire_dialog.ShowDialog();
+						ZeroBalanceDialog balance_dialog = new ZeroBalanceDialog();
+						balance_dialog.ShowDialog();
 					}
 					else if (ex.Message == "The underlying connection was closed: Unable to connect to the remote server.")
 					{
@@ -199,8 +199,8 @@ namespace Rennomex
 					return null;
 				}
 
-				string encription_struing = rp.data;
-				byte[] encripted_data = Convert.FromBase64String(encription_struing);
+				string encripted_string = rp.data;
+				byte[] encripted_data = Convert.FromBase64String(encripted_string);
 				byte[] decripted_data;
 
 				try 
@@ -287,13 +287,13 @@ namespace Rennomex
 
 			if (myclientId != null)
 			{
-				RennomexBalance bb = null;
+				RennomexBalance balance = null;
 				try 
 				{
 					RennomexcomClientWebService clientWebService = new RennomexcomClientWebService();
 					clientWebService.Proxy = WebProxy.GetDefaultProxy();
 					clientWebService.Proxy.Credentials = CredentialCache.DefaultCredentials;
-					bb = clientWebService.GetRennomexBalance(genuine_clientID, myclientId);
+					balance = clientWebService.GetRennomexBalance(genuine_clientID, myclientId);
 				}
 				catch (System.Exception ex) 
 				{
@@ -308,7 +308,7 @@ namespace Rennomex
 					return null;
 				}
 
-				return bb;
+				return balance;
 			}
 			else
 			{
