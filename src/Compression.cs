@@ -20,8 +20,7 @@ namespace Rennomex
 			bzOut.Write(data,0,data.Length);
 			bzOut.Close();
 			ms.Close();
-			byte[] compressed = ms.ToArray();
-			return compressed;
+			return ms.ToArray();
 		}
 
 
@@ -37,9 +36,7 @@ namespace Rennomex
 			zIn.Close();
 			ms.Close();
 
-			string s = Encoding.UTF8.GetString(buffer);
-			s = s.TrimEnd('\0');
-			return s;
+			return Encoding.UTF8.GetString(buffer).TrimEnd('\0');
 		}
 	}
 }

@@ -25,8 +25,7 @@ namespace Rennomex
 
 			encStream.Write(data,0,data.Length);
 			encStream.Close();
-			byte[] encripted_data = ms.ToArray();
-			return encripted_data;
+			return ms.ToArray();
 		}
 
 
@@ -40,8 +39,7 @@ namespace Rennomex
 
 			decStream.Write(encripted_data,0,encripted_data.Length);
 			decStream.Close();
-			byte [] decripted_data=ms.ToArray();
-			return decripted_data;
+			return ms.ToArray();
 		}
 	}
 }

@@ -199,8 +199,7 @@ namespace Rennomex
 					return null;
 				}
 
-				string encripted_string = rp.data;
-				byte[] encripted_data = Convert.FromBase64String(encripted_string);
+				byte[] encripted_data = Convert.FromBase64String(rp.data);
 				byte[] decripted_data;
 
 				try 
