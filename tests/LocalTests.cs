@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Rennomex.Tests
 {
-	public class LocalJobsTests
+	public class LocalTests
 	{
 		[Fact]
 		public void TextComesBackWholeThroughCompressionAndEncryption()
